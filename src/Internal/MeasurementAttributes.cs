@@ -24,8 +24,8 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Wlan.PowerRamp.Internal
         {
             // The list order is the order in which the attributes are returned, and later lookup
             // by tag depends on each tag being unique in this list.
-            var primaryResultsList = new List<IDriverAttribute>();
-            primaryResultsList.Add(
+            var attributes = new List<IDriverAttribute>();
+            attributes.Add(
                  AttributeFactory.CreateMeasurementEnabledAttribute(
                     AttributeAccess.ReadWrite,
                     UpdateBehavior.ImmediateIfApplicationSettingsFlag,
@@ -42,7 +42,7 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Wlan.PowerRamp.Internal
 
             // The range starts at double.Epsilon, so zero and negative lengths are rejected but
             // any positive length is allowed; the default is 0.001 seconds, which is 1 ms.
-            primaryResultsList.Add(
+            attributes.Add(
                 AttributeFactory.CreateDoubleAttribute(
                     AttributeAccess.ReadWrite,
                     UpdateBehavior.ImmediateIfApplicationSettingsFlag,
@@ -60,7 +60,7 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Wlan.PowerRamp.Internal
                     new SecondsFormatter(),
                     isVisibleForInstrumentPanel: true));
 
-            primaryResultsList.Add(
+            attributes.Add(
                 AttributeFactory.CreateBooleanEnumAttribute(
                     AttributeAccess.ReadWrite,
                     UpdateBehavior.ImmediateIfApplicationSettingsFlag,
@@ -77,7 +77,7 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Wlan.PowerRamp.Internal
 
             // The count must be at least 1 and defaults to 10; it sits next to Averaging Enabled
             // in the Averaging group of the settings panel.
-            primaryResultsList.Add(
+            attributes.Add(
                 AttributeFactory.CreateIntegerAttribute(
                     AttributeAccess.ReadWrite,
                     UpdateBehavior.ImmediateIfApplicationSettingsFlag,
@@ -94,7 +94,7 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Wlan.PowerRamp.Internal
                     new DefaultIntegerRangeChecker(1, int.MaxValue),
                     isVisibleForInstrumentPanel: true));
 
-            primaryResultsList.Add(
+            attributes.Add(
                 AttributeFactory.CreateBooleanAttribute(
                     AttributeAccess.ReadWrite,
                     UpdateBehavior.ImmediateIfApplicationSettingsFlag,
@@ -111,7 +111,7 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Wlan.PowerRamp.Internal
 
             // Limited to 1 through 10 threads, defaulting to 1, and it is not placed in any
             // tier-two settings group.
-            primaryResultsList.Add(
+            attributes.Add(
                 AttributeFactory.CreateIntegerAttribute(
                     AttributeAccess.ReadWrite,
                     UpdateBehavior.ImmediateIfApplicationSettingsFlag,
@@ -128,7 +128,7 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Wlan.PowerRamp.Internal
                     new DefaultIntegerRangeChecker(1, 10),
                     isVisibleForInstrumentPanel: true));
 
-            return primaryResultsList;
+            return attributes;
         }
     }
 }
