@@ -126,14 +126,14 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Wlan.PowerRamp.Internal
             IMarkerCollection markerCollection)
         {
             // Rise is listed before fall, so the single default visible trace is the rise trace.
-            IEnumerable<ITrace> attributes = MeasurementTraces.CreateMeasurementTraces(
+            IEnumerable<ITrace> traces = MeasurementTraces.CreateMeasurementTraces(
                 modeAttributes,
                 measurementResultCollections,
                 markerCollection);
 
             // Choose the first trace as the default trace.
-            defaultVisibleTraces = attributes.Take(1);
-            return attributes;
+            defaultVisibleTraces = traces.Take(1);
+            return traces;
         }
     }
 }
